@@ -713,7 +713,7 @@ public class GameControl2 : MonoBehaviour
 		{
 			int extraRow = Pos2Row(ball.transform.localPosition);
 			int row = passRow + extraRow;
-			int posX = ball.rb2D.velocity.x > 0 ? 6 : 0;
+			int posX = ball.rb2D.velocity.x > 0 ? 0 : 6;
 
 			bool canAdd = true;
 

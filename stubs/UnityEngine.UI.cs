@@ -1,0 +1,19 @@
+// Stand-in for Unity's UI (UnityEngine.UI): the graphics the game sets, with nothing drawn.
+namespace UnityEngine.UI
+{
+	public class Graphic : Behaviour
+	{
+		public Color color = Color.white;
+	}
+
+	public class Text : Graphic
+	{
+		public string text;
+	}
+
+	public class Image : Graphic
+	{
+		public Sprite sprite;
+		public Sprite overrideSprite;
+	}
+}
