@@ -13,7 +13,7 @@ namespace DG.Tweening
 		private float duration;
 		private System.Func<System.Action<float>> begin;
 		protected System.Action onComplete;
-		private bool inSequence;
+		internal bool inSequence;
 
 		internal Tween (Object target, float duration, System.Func<System.Action<float>> begin)
 		{
@@ -27,8 +27,6 @@ namespace DG.Tweening
 			onComplete = action;
 			return this;
 		}
-
-		internal void Own () => inSequence = true;
 
 		internal virtual IEnumerator Play (bool alone)
 		{
@@ -58,7 +56,7 @@ namespace DG.Tweening
 
 		public Sequence Append (Tween tween)
 		{
-			tween.Own ();
+			tween.inSequence = true;
 			tweens.Add (tween);
 			return this;
 		}

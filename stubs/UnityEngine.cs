@@ -301,12 +301,11 @@ namespace UnityEngine
 		public static Vector3 back => new Vector3 (0, 0, -1);
 		public static Vector3 one => new Vector3 (1, 1, 1);
 		public float magnitude => System.MathF.Sqrt (x * x + y * y + z * z);
-		public Vector3 normalized => magnitude > 0 ? this / magnitude : this;
+		public Vector3 normalized => magnitude > 0 ? this * (1 / magnitude) : this;
 
 		public static Vector3 operator + (Vector3 a, Vector3 b) => new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator * (Vector3 a, float f) => new Vector3 (a.x * f, a.y * f, a.z * f);
-		public static Vector3 operator / (Vector3 a, float f) => new Vector3 (a.x / f, a.y / f, a.z / f);
 
 		public static float Angle (Vector3 a, Vector3 b) => System.MathF.Acos (Mathf.Clamp ((a.x * b.x + a.y * b.y + a.z * b.z) / (a.magnitude * b.magnitude), -1, 1)) * Mathf.Rad2Deg;
 	}

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
@@ -282,6 +283,7 @@ public class GameTests
 		PlayerLoop.Run (1);
 		Assert.Equal (2, game.passRow);
 		Assert.Equal (y - 100, old.transform.position.y, 3);
+		Assert.Equal (Box2.GradeColorList [0] [int.Parse (old.hpText.text) / 2], old.GetComponent<Image> ().color);
 		Assert.Contains (game.boxes, box => box.Y == 2);
 		Assert.False (popUp);
 	}
