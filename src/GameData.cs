@@ -236,13 +236,13 @@ public class GameData
 	{
 		get
 		{
-			// The stored value is parsed with the current culture, the same culture that ToString
-			// used to write it.
-			return Convert.ToDateTime(PlayerPrefs.GetString ("DailyRewardDate", "001/1/1 00:00:00"));
+			// Written and parsed with the invariant culture, so a change of the device's language or
+			// region reads back the same date.
+			return Convert.ToDateTime(PlayerPrefs.GetString ("DailyRewardDate", "001/1/1 00:00:00"), CultureInfo.InvariantCulture);
 		}
 		set
 		{
-			PlayerPrefs.SetString ("DailyRewardDate", value.ToString ());
+			PlayerPrefs.SetString ("DailyRewardDate", value.ToString (CultureInfo.InvariantCulture));
 		}
 	}
 }

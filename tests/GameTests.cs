@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -363,6 +364,23 @@ public class GameTests
 		Assert.Equal (new Color (0.5f, 1, 0), GameData.GradientColor (0.25f));
 		Assert.Equal (GameData.GradientColor (0.25f), GameData.GradientColor (1.25f));
 		Assert.Equal (GameData.GradientColor (0.75f), GameData.GradientColor (-0.25f));
+	}
+
+	[Fact]
+	public void TheDailyRewardDateReadsBackAfterTheCultureChanges ()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo ("de-DE");
+			GameData.DailyRewardDate = new System.DateTime (2026, 3, 4, 6, 5, 4);
+			CultureInfo.CurrentCulture = new CultureInfo ("en-US");
+			Assert.Equal (new System.DateTime (2026, 3, 4, 6, 5, 4), GameData.DailyRewardDate);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
