@@ -67,7 +67,7 @@ public class GameControl2 : MonoBehaviour
 			List<int> r = new List<int> ();
 			for (int i = 0; i < 9; i++) {
 				if (i != 1) {
-					if (((int)GameData.ThemeList & (1 << i)) > 0) {
+					if ((GameData.ThemeList & (1 << i)) > 0) {
 						r.Add (i);
 					}
 				}
@@ -341,17 +341,15 @@ public class GameControl2 : MonoBehaviour
 			{
 				foreach (var item in tempBallList)
 				{
-					TempBall tb = item;
-					tb.transform.DOLocalMove (shotPosition, 0.2f);
+					item.transform.DOLocalMove (shotPosition, 0.2f);
 				}
 
 				yield return new WaitForSeconds (0.2f);
 
 				foreach (var item in tempBallList)
 				{
-					TempBall tb = item;
 					AddBall (shotPosition);
-					Destroy (tb.gameObject);
+					Destroy (item.gameObject);
 				}
 
 				PrefabManager.New ("AddBallTag").GetComponent<AddBallTag> ().Set
