@@ -552,14 +552,14 @@ public class GameControl2 : MonoBehaviour
 
 		for (int i = 0; i < propNum; i++)
 		{
-			AddProp (pos [0], (Prop.PropType)(3 + Random.Range(0, 5)));
+			AddProp (pos [0], Prop.PropType.ClearRow + Random.Range(0, 5));
 			pos.RemoveAt (0);
 		}
 
 		AddProp (pos [0], Prop.PropType.Ball);
 		pos.RemoveAt (0);
 
-		boxContent.DOLocalMoveY (boxContent.localPosition.y - 100, 0.5f);
+		boxContent.DOLocalMoveY (boxContent.localPosition.y - SpacingY, 0.5f);
 
 		foreach (var item in boxes)
 		{
