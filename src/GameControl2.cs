@@ -589,7 +589,7 @@ public class GameControl2 : MonoBehaviour
 		prop.Y = passRow;
 	}
 
-	public Box2 AddBox(int pos, int hp, bool dou = false)
+	public Box2 AddBox(int pos, int hp, bool rare = false)
 	{
 		string prefabName = "Box2";
 
@@ -605,7 +605,7 @@ public class GameControl2 : MonoBehaviour
 		box.Y = passRow;
 		box.SetHP (hp, passRow);
 
-		if (dou)
+		if (rare)
 		{
 			Image image = box.gameObject.GetComponent<Image> ();
 			switch (prefabName)
