@@ -1,7 +1,4 @@
 using UnityEngine;
-using System.Xml.Serialization;
-using System.Security.Cryptography;
-using System.Text;
 using System;
 using System.Globalization;
 
